@@ -125,6 +125,8 @@ public class AdColonyManager : MonoBehaviour {
 		else
 		{
 			Debug.Log("Advertisement Not Avaliable");
+
+			UnityAdCallback(ShowResult.Failed);
 		}
 	}
 

@@ -123,8 +123,7 @@ public class HeadBobbing : MonoBehaviour
         bool direction_up = false;
         while(true)
         {
-            // Both Move and Slope advance animation_time, so it runs twice as fast when the slope
-            // curve is used.
+            // Only Move advances animation_time, once a frame; Slope reads the same time.
             if(animation_time > current_state.period) animation_time -= current_state.period;
             position = current_state.vertical.Evaluate(animation_time / current_state.period) * current_state.vertical_amplitude;
             animation_time += Time.smoothDeltaTime;
@@ -155,7 +154,6 @@ public class HeadBobbing : MonoBehaviour
         while(true)
         {
             slope = current_state.slope.Evaluate(animation_time / current_state.period) * current_state.slope_amplitude;
-            animation_time += Time.smoothDeltaTime;
 
             yield return slope;
         }

@@ -287,7 +287,7 @@ public class MoveController : MonoBehaviour
     }
 
     /// <summary>
-    /// Casts upward from the top of the capsule; when not crouching the distance also covers the
+    /// Casts upward from the top of the capsule; when not standing the distance also covers the
     /// height still missing to full WalkBodySize, so standing up is refused under low ceilings.
     /// </summary>
     private bool CheckCanMoveUp()
@@ -295,7 +295,7 @@ public class MoveController : MonoBehaviour
         RaycastHit[] hits = new RaycastHit[0];
         Vector3 start_point = new Vector3(_transform.position.x, _collider.bounds.max.y - _collider.radius, _transform.position.z);
         float length = JumpCheckDistance;
-        if (Pose != CharacterPose.Crouch)
+        if (Pose != CharacterPose.Stand)
             length += WalkBodySize - _collider.height;
         hits = Physics.SphereCastAll(start_point, _collider.radius, Vector3.up, length, (int)JumpCheckMask);
         return CanMoveUp = (hits.Length == 0);
@@ -452,9 +452,9 @@ public class MoveController : MonoBehaviour
     private IEnumerator chake_head(float angle)
     {
         var current_angle = SlopeCameraRotation.localEulerAngles.z;
-        // Unlike the rotation properties this folds by subtracting 180, so 350 becomes 170.
+        // Folds as the rotation properties do, so 350 becomes -10.
         if (current_angle > 180f)
-            current_angle -= 180f;
+            current_angle -= 360f;
 
         float diff = Mathf.Abs(current_angle - angle);
         while (diff > MinSens)

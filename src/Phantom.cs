@@ -128,10 +128,9 @@ public class Phantom : Photon.MonoBehaviour
         {
             if(role == "Victim")
             {
-                // Uses the local player's ID, not the owner's, so every remote victim on one
-                // client gets the same index. Example: local ID 2 gives index 1; ID 5 gives 4,
-                // above 2, so a random 0..2 is used.
-                int victim_type = PhotonNetwork.player.ID - 1;
+                // The avatar owner's ID picks the index. Example: owner ID 2 gives index 1; ID 5
+                // gives 4, above 2, so a random 0..2 is used.
+                int victim_type = photonView.owner.ID - 1;
 
                 if(victim_type > max_victim_index)
                     victim_type = Random.Range(0, max_victim_index + 1);

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Same stream layout as Phantom, but with no setup: rigid and trans are never assigned here.
+/// Same stream layout as Phantom; Start takes the parent's Rigidbody and this transform, as Phantom
+/// does for its own bot.
 /// </summary>
 public class PhantomBot : Photon.MonoBehaviour
 {
@@ -18,12 +19,13 @@ public class PhantomBot : Photon.MonoBehaviour
 
     void Start()
     {
+        rigid = transform.parent.GetComponent<Rigidbody>();
+        trans = transform;
+        prev_rot = trans.rotation;
     }
 
     void Update()
     {
-        // trans is never set in this class, so this dereferences null unless another component
-        // assigns it.
         rec_vel = (trans.rotation.eulerAngles - prev_rot.eulerAngles) / (Time.deltaTime);
         prev_rot = trans.rotation;
     }

@@ -10,7 +10,7 @@ public class VideoPriority : MonoBehaviour {
 
 	public static bool run_unity_first = true;
 
-	private string json_url = "https://promo.example/crosspromo/ad_service.json";
+	public string json_url = "https://promo.example/crosspromo/ad_service.json";
 
 	void Start () {
 		StartCoroutine(LoadContent(json_url));

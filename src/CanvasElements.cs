@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class CanvasElements : MonoBehaviour
+{
+    public static CanvasElements Instance;
+
+    public UseBar UseBar;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+}

@@ -1,0 +1,6 @@
+public enum CharacterPose
+{
+    Stand,
+    Crouch,
+    Crawl
+}

@@ -1,0 +1,5 @@
+namespace Crosspromo{
+	public class IconMeta
+	{
+	}
+}

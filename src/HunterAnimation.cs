@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class HunterAnimation : MonoBehaviour
+{
+    public Phantom phantom;
+    public Animator[] Tentacles;
+}

@@ -1,0 +1,5 @@
+public enum Roles
+{
+    Hunter,
+    Victim
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class VictimAnimation : MonoBehaviour
+{
+    public Phantom phantom;
+}

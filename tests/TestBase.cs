@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts on an empty engine with the stand-ins' default settings.</summary>
+public abstract class TestBase : IDisposable
+{
+	protected TestBase() { Engine.Reset(); }
+	public void Dispose() { Engine.Reset(); }
+}
