@@ -205,7 +205,8 @@ static void BuildPlayer()
 	camera.AddComponent<Camera>();
 	GameObject headObject = Obj("head", Obj("slope", go, head));
 	HeadLeveling leveling = headObject.AddComponent<HeadLeveling>();
-	HeadBobbing bobbing = headObject.AddComponent<HeadBobbing>();
+	// Bobbing moves its own child of the head, so leveling and bobbing don't fight over one transform.
+	HeadBobbing bobbing = Obj("bob", headObject).AddComponent<HeadBobbing>();
 	bobbing.BobbingStages.Add(Stage("Stand", 0.5f));
 	bobbing.BobbingStages.Add(Stage("Stand_Run", 0.35f));
 	Obj("head_stand_position", go, head);
