@@ -239,7 +239,13 @@ namespace UnityEngine
 		{
 			this.url = url;
 			var uri = new Uri(url);
-			load = uri.IsFile ? File.ReadAllTextAsync(uri.LocalPath) : client.GetStringAsync(uri);
+			load = uri.IsFile ? ReadFile(uri.LocalPath) : client.GetStringAsync(uri);
+		}
+
+		static Task<string> ReadFile(string path)
+		{
+			try { return Task.FromResult(File.ReadAllText(path)); }
+			catch (Exception e) { return Task.FromException<string>(e); }
 		}
 
 		public bool isDone { get { return load.IsCompleted; } }
