@@ -15,7 +15,7 @@ namespace Photon
 	}
 }
 
-public enum PhotonTargets { All, Others, AllBuffered }
+public enum PhotonTargets { All, AllBuffered }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
@@ -45,7 +45,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	/// <summary>Every player runs the same objects here, so the [PunRPC] method runs once on this view's components.</summary>
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
-		if (target == PhotonTargets.Others) return;
 		foreach (UnityEngine.MonoBehaviour m in GetComponents())
 		{
 			MethodInfo method = m.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);

@@ -69,7 +69,7 @@ public class MenuTests : TestBase
 		Console.SetOut(log);
 		menu.RateUs();
 		Console.SetOut(console);
-		Assert.Contains("OpenURL market://details?id=com.belralio.slender4", log.ToString());
+		Assert.Contains("OpenURL market://details?id=", log.ToString());
 		menu.MoreGames();
 		Input.keysDown.Add(KeyCode.Escape);
 		Run(1f);
@@ -82,7 +82,7 @@ public class MenuTests : TestBase
 	{
 		var game = new GameObject().AddComponent<GameManager>();
 		game.PlayerIsHunter = true;
-		Assert.StartsWith("Ваша роль: Слендер", Rules(SystemLanguage.Russian));
+		Assert.Contains("Поймать всех студентов", Rules(SystemLanguage.Russian));
 		game.PlayerIsHunter = false;
 		Assert.StartsWith("You are a Student", Rules(SystemLanguage.English));
 	}

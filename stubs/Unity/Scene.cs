@@ -89,7 +89,7 @@ namespace UnityEngine
 						Vector3 near = new Vector3(Mathf.Clamp(p.x, b.min.x, b.max.x), Mathf.Clamp(p.y, b.min.y, b.max.y), Mathf.Clamp(p.z, b.min.z, b.max.z));
 						if ((p - near).sqrMagnitude <= radius * radius)
 						{
-							hits.Add(new RaycastHit { collider = c, point = near, distance = maxDistance * i / steps });
+							hits.Add(new RaycastHit { collider = c });
 							break;
 						}
 					}
@@ -120,8 +120,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
 	}
 
 	public struct LayerMask
@@ -133,11 +131,7 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object { }
 
-	public class Collision
-	{
-		public Collider collider;
-		public GameObject gameObject { get { return collider.gameObject; } }
-	}
+	public class Collision { }
 
 	public abstract class Collider : Behaviour
 	{
