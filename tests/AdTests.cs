@@ -91,10 +91,4 @@ public class AdTests : TestBase
 	{
 		File.WriteAllText(file, "{\"ad_service\": {\"service\": \"" + service + "\"}}");
 	}
-
-	static void Run(float seconds)
-	{
-		for (float t = 0f; t < seconds; t += 0.02f)
-			Engine.Frame();
-	}
 }

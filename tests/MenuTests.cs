@@ -163,10 +163,4 @@ public class MenuTests : TestBase
 		Engine.Frame();
 		return rules.Label.text;
 	}
-
-	static void Run(float seconds)
-	{
-		for (float t = 0f; t < seconds; t += 0.02f)
-			Engine.Frame();
-	}
 }

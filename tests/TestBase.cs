@@ -9,4 +9,10 @@ public abstract class TestBase : IDisposable
 {
 	protected TestBase() { Engine.Reset(); }
 	public void Dispose() { Engine.Reset(); }
+
+	protected static void Run(float seconds, float dt = 0.02f)
+	{
+		for (float t = 0f; t < seconds; t += dt)
+			Engine.Frame(dt);
+	}
 }

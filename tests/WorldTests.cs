@@ -4,11 +4,6 @@ using Xunit;
 
 public class WorldTests : TestBase
 {
-	static void Run(float seconds)
-	{
-		for (float t = 0f; t < seconds; t += 0.1f) Engine.Frame(0.1f);
-	}
-
 	static GameObject Body(string name)
 	{
 		var go = new GameObject(name);
@@ -194,20 +189,20 @@ public class WorldTests : TestBase
 		open.chest = chest;
 		open.ChestIcon = open.gameObject.AddComponent<Image>();
 		open.BeginAction();
-		Run(5f);
+		Run(5f, 0.1f);
 		Assert.Equal(0.5f, bar.filler.fillAmount, 1);
 		Assert.Equal(bar.normal_color, bar.filler.color);
 		Assert.True(chest.open_sound.isPlaying);
 		open.AbortAction();
-		Run(10f);
+		Run(10f, 0.1f);
 		Assert.False(chest.open_sound.isPlaying);
 		Assert.False(bar.gameObject.activeSelf);
 		Assert.False(chest.doll.activeSelf);
 		open.BeginAction();
-		Run(7.3f);
+		Run(7.3f, 0.1f);
 		Assert.Equal(bar.special_color, bar.filler.color);
 		Assert.False(chest.doll.activeSelf);
-		Run(3f);
+		Run(3f, 0.1f);
 		Assert.True(chest.doll.activeSelf);
 		Assert.False(chest.open_sound.isPlaying);
 	}
@@ -238,9 +233,9 @@ public class WorldTests : TestBase
 		Vector3 offset = ambience.transform.position - Player.Instance.transform.position;
 		Assert.InRange(offset.magnitude, 300f, 400f);
 		Assert.Equal(0f, offset.y);
-		Run(0.9f);
+		Run(0.9f, 0.1f);
 		Assert.False(ambience.source.isPlaying);
-		Run(1.2f);
+		Run(1.2f, 0.1f);
 		Assert.True(ambience.source.isPlaying);
 		Assert.Contains(ambience.source.clip, ambience.clips);
 	}
@@ -260,11 +255,11 @@ public class WorldTests : TestBase
 		}
 		Assert.False(Enter("Untagged"));
 		Assert.True(Enter("Player"));
-		Run(2.8f);
+		Run(2.8f, 0.1f);
 		Assert.False(Enter("Victim"));
-		Run(0.3f);
+		Run(0.3f, 0.1f);
 		Assert.True(Enter("Victim"));
-		Run(3.1f);
+		Run(3.1f, 0.1f);
 		Assert.True(Enter("Hunter"));
 	}
 }
