@@ -48,8 +48,8 @@ public class HeadLeveling : MonoBehaviour
             // distance.
             transform.position = Vector3.Lerp(transform.position, t.position, time);
 
-            // A pose change ends the loop, but the head is still placed on the old target below.
-            if(pose != null && Player.Instance.Controller.Pose != pose) break; //action canceled
+            // A pose change ends the move where the head is, so the next one starts from there.
+            if(pose != null && Player.Instance.Controller.Pose != pose) { current_leveling = null; yield break; } //action canceled
 
             yield return null;
         }

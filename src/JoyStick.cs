@@ -86,7 +86,7 @@ public class TouchInput : MonoBehaviour {
 			}
 		}
 
-		if (Input.GetTouch(i).phase != TouchPhase.Canceled)
+		if (Input.GetTouch(i).phase != TouchPhase.Canceled && Input.GetTouch(i).phase != TouchPhase.Ended)
 		{
 			Vector2 delta;
 

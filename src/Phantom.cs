@@ -206,9 +206,11 @@ public class Phantom : Photon.MonoBehaviour
     {
         if(!init) return;
 
-        // Rotation rate in degrees per second from Euler angle differences; a wrap such as 359 to
-        // 1 gives a large jump, not 2 degrees.
-        rec_vel = (trans.rotation.eulerAngles - prev_rot.eulerAngles) / (Time.deltaTime);
+        // Rotation rate in radians per second about the turn's axis, as angularVelocity takes it; the
+        // short way round, so a wrap such as 359 to 1 gives 2 degrees.
+        float angle; Vector3 axis;
+        (trans.rotation * Quaternion.Inverse(prev_rot)).ToAngleAxis(out angle, out axis);
+        rec_vel = axis * (Mathf.DeltaAngle(0f, angle) * Mathf.Deg2Rad / Time.deltaTime);
         prev_rot = trans.rotation;
     }
 

@@ -26,7 +26,9 @@ public class PhantomBot : Photon.MonoBehaviour
 
     void Update()
     {
-        rec_vel = (trans.rotation.eulerAngles - prev_rot.eulerAngles) / (Time.deltaTime);
+        float angle; Vector3 axis;
+        (trans.rotation * Quaternion.Inverse(prev_rot)).ToAngleAxis(out angle, out axis);
+        rec_vel = axis * (Mathf.DeltaAngle(0f, angle) * Mathf.Deg2Rad / Time.deltaTime);
         prev_rot = trans.rotation;
     }
 

@@ -41,7 +41,7 @@ public class PlayerVoice : MonoBehaviour
     #region Звуки
 
     int AudioTime;
-    bool _active = true;
+    bool _active = false;
     public float activate_delay = 2f;
 
     void Awake()

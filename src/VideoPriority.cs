@@ -36,11 +36,13 @@ public class VideoPriority : MonoBehaviour {
 		if(!www.isDone || !string.IsNullOrEmpty(www.error))
 		{
 			Debug.LogError("Json Load failed with " + www.error);
+			www.Dispose();
 			StartCoroutine(RepeatLoad(repeat_time));
 			yield break;
 		}
 		
 		ParseJson(www.text);
+		www.Dispose();
 	}
 
 	void ParseJson(string json){

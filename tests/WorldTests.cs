@@ -109,8 +109,15 @@ public class WorldTests : TestBase
 		Assert.Equal(own.transform.position, body.position);
 		Assert.Equal(30f, body.eulerAngles.y, 2);
 		Assert.Equal(new Vector3(1f, 0f, 0f), rigid.velocity);
-		// 30 degrees turned in a 0.1 s frame
-		Assert.Equal(300f, rigid.angularVelocity.y, 0);
+		// 30 degrees turned in a 0.1 s frame, in radians per second
+		Assert.Equal(300f * Mathf.Deg2Rad, rigid.angularVelocity.y, 2);
+		// 20 degrees across the 0/360 wrap
+		own.transform.rotation = Quaternion.Euler(0f, 350f, 0f);
+		Engine.Frame(0.1f);
+		own.transform.rotation = Quaternion.Euler(0f, 10f, 0f);
+		Engine.Frame(0.1f);
+		PhotonView.Serialize(own.photonView, remote.photonView);
+		Assert.Equal(200f * Mathf.Deg2Rad, rigid.angularVelocity.y, 2);
 		Assert.True(remote.Crouch);
 		Assert.Equal(Mathf.PI, remote.AnimAngle);
 		PhotonView.Serialize(bot.photonView, remote.photonView);

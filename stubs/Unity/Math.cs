@@ -83,6 +83,14 @@ namespace UnityEngine
 			return d < 0f ? d + 360f : d;
 		}
 
+		/// <summary>The turn in 0..360 degrees about a unit axis; x when there is no turn.</summary>
+		public void ToAngleAxis(out float angle, out Vector3 axis)
+		{
+			float s = (float)Math.Sqrt(Math.Max(0.0, 1.0 - w * w));
+			angle = 2f * (float)Math.Acos(Math.Clamp(w, -1f, 1f)) * Mathf.Rad2Deg;
+			axis = s < 1e-6f ? new Vector3(1f, 0f, 0f) : new Vector3(x / s, y / s, z / s);
+		}
+
 		public static Quaternion Inverse(Quaternion q) { return U(Num.Quaternion.Inverse(q.N)); }
 		public static Quaternion operator *(Quaternion a, Quaternion b) { return U(Num.Quaternion.Concatenate(b.N, a.N)); }
 		public static Vector3 operator *(Quaternion q, Vector3 v) { return Vector3.U(Num.Vector3.Transform(v.N, q.N)); }
@@ -98,6 +106,12 @@ namespace UnityEngine
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+		/// <summary>The shortest turn from current to target, in -180..180 degrees.</summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = (target - current) % 360f;
+			return d > 180f ? d - 360f : d < -180f ? d + 360f : d;
+		}
 	}
 
 	public static class Random

@@ -223,17 +223,18 @@ namespace UnityEngine
 	public class Sprite : Object { }
 
 	/// <summary>Loads http and https addresses through HttpClient and file:// from disk; a failure sets error.</summary>
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task<string> load;
+		readonly System.Threading.CancellationTokenSource cancel = new System.Threading.CancellationTokenSource();
 		public readonly string url;
 
 		public WWW(string url)
 		{
 			this.url = url;
 			var uri = new Uri(url);
-			load = uri.IsFile ? ReadFile(uri.LocalPath) : client.GetStringAsync(uri);
+			load = uri.IsFile ? ReadFile(uri.LocalPath) : client.GetStringAsync(uri, cancel.Token);
 		}
 
 		static Task<string> ReadFile(string path)
@@ -245,6 +246,8 @@ namespace UnityEngine
 		public bool isDone { get { return load.IsCompleted; } }
 		public string error { get { return load.IsFaulted ? load.Exception.InnerException.Message : null; } }
 		public string text { get { return load.IsCompletedSuccessfully ? load.Result : ""; } }
+		/// <summary>Stops a load still running.</summary>
+		public void Dispose() { cancel.Cancel(); cancel.Dispose(); }
 	}
 }
 
