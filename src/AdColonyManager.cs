@@ -27,7 +27,7 @@ public class AdColonyManager : MonoBehaviour {
 		// if the singleton hasn't been initialized yet
         if (Instance == null)
         {
-            Instance = this as AdColonyManager;
+            Instance = this;
 			
 			DontDestroyOnLoad(this.gameObject);
 

@@ -272,7 +272,7 @@ public class MoveController : MonoBehaviour
         RaycastHit[] hits = new RaycastHit[0];
         Vector3 start_point = new Vector3(_transform.position.x, _collider.bounds.min.y + _collider.radius, _transform.position.z);
 
-        hits = Physics.SphereCastAll(start_point, _collider.radius * 0.85f, Vector3.down, 0.2f, (int)JumpCheckMask);
+        hits = Physics.SphereCastAll(start_point, _collider.radius * 0.85f, Vector3.down, 0.2f, JumpCheckMask);
         bool is_grounded = hits.Length > 0;
         if (is_grounded)
             _ground = hits[0];
@@ -297,7 +297,7 @@ public class MoveController : MonoBehaviour
         float length = JumpCheckDistance;
         if (Pose != CharacterPose.Stand)
             length += WalkBodySize - _collider.height;
-        hits = Physics.SphereCastAll(start_point, _collider.radius, Vector3.up, length, (int)JumpCheckMask);
+        hits = Physics.SphereCastAll(start_point, _collider.radius, Vector3.up, length, JumpCheckMask);
         return CanMoveUp = (hits.Length == 0);
     }
 
