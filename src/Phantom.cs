@@ -61,7 +61,7 @@ public class Phantom : Photon.MonoBehaviour
             {
                 // Random.Range with ints excludes the upper bound, so this picks 0, 1 or 2,
                 // matching prefabs OtherPlayerVictim0..2.
-                int victim_type = Random.Range(0, 3);
+                int victim_type = Random.Range(0, max_victim_index + 1);
                 string name = "OtherPlayerVictim" + victim_type;
 
                 GameObject prefab = Resources.Load<GameObject>(name);
